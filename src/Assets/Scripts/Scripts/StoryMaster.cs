@@ -146,7 +146,7 @@ public class StoryMaster : MonoBehaviour
 
                 if (CurrentTurn == 1)
                     story = _beginnings.Next();
-                else if (CurrentTurn == 10)
+                else if (CurrentTurn == StoryLength)
                     story = _endings.Next();
                 else
                     story = _stories.Next();
@@ -158,7 +158,7 @@ public class StoryMaster : MonoBehaviour
                                     .SetEase(Ease.Linear)
                                     .OnComplete(() =>
                                         {
-                                            if (CurrentTurn == 10)
+                                            if (CurrentTurn == StoryLength)
                                             {
                                                 Finished = true;
                                                 Outro.DOFade(1f, 5f).OnComplete(() => _outroSpawned = true);
