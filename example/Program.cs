@@ -31,7 +31,7 @@ public static class Scenes
             master.Labels[i] = new GameObject("Label " + (i + 1)).AddComponent<Text>();
         master.Scrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();
         master.Outro = new GameObject("Outro").AddComponent<Image>();
-        master.Outro.color.a = 0;
+        master.Outro.color = new Color { a = 0 };
         BuildMate();
         for (int i = 0; i < Storytellers.Length; i++)
         {

@@ -42,7 +42,7 @@ namespace DG.Tweening
         public static TweenerCore DOFade(this Image target, float endValue, float duration)
         {
             float start = target.color.a;
-            return new TweenerCore(target, duration, p => target.color.a = Interpolation.Lerp(start, endValue, p));
+            return new TweenerCore(target, duration, p => target.color = new Color { a = Interpolation.Lerp(start, endValue, p) });
         }
     }
 }

@@ -213,7 +213,7 @@ namespace UnityEngine.UI
 
     public class Image : MonoBehaviour
     {
-        public Color color = new Color { a = 1 };
+        public Color color { get; set; } = new Color { a = 1 };
     }
 }
 

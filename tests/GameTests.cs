@@ -45,8 +45,10 @@ public class GameTests
         Load(1);
         Mate mate = Mate.Instance;
         Text[] labels = StoryMaster.Instance.Labels;
-        Turn(2, 1.5f);
+        Turn(2, 0.5f);
+        Turn(3, 1);
         Assert.True(Talking(2));
+        Assert.False(Talking(3));
         Assert.Equal(mate.PathPoints[2].position, mate.transform.position);
         string typed = labels[0].text;
         Turn(3, 7);

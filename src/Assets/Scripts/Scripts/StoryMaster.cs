@@ -22,6 +22,7 @@ public class StoryMaster : MonoBehaviour
     public Scrollbar      Scrollbar;
     public int CurrentTurn { get; private set; }
     public bool Finished   { get; private set; }
+    public bool Talking => _talking;
 
     [Header("Story")]
     public int StoryLength = 10;
@@ -135,11 +136,11 @@ public class StoryMaster : MonoBehaviour
     public void TellStory(int n, System.Action callback)
     {
         if (_talking) return;
+        _talking = true;
 
         Mate.Instance.GoTo(n,
             () =>
             {
-                _talking = true;
                 CurrentTurn++;
                 Debug.Log(CurrentTurn);
                 string story;

@@ -15,7 +15,7 @@ public class Storyteller : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (StoryMaster.Instance.Finished) return;
+        if (StoryMaster.Instance.Finished || StoryMaster.Instance.Talking) return;
 
         StoryMaster.Instance.TellStory(Number, () =>
             {
