@@ -70,13 +70,13 @@ public class GameTests
         for (int turn = 1; turn <= 32; turn++)
             Turn(turn % 4 + 1, 8.5f);
         string[] story = master.Labels.Select(label => label.text).ToArray();
-        string told = string.Join(" ", story);
+        string told = string.Join(" ", story).ToLower();
         Assert.Contains(Openings, opening => story[0].StartsWith(opening));
         Assert.Contains(Endings, ending => story[31].StartsWith(ending));
         Assert.DoesNotContain(story[1..31], s => s == "" || Openings.Concat(Endings).Any(o => s.StartsWith(o)));
         Assert.Equal(32, story.Distinct().Count());
-        Assert.Equal(1, master.Monsters.Count(told.Contains));
-        Assert.Equal(1, master.Characters.Count(told.Contains));
+        Assert.Equal(1, master.Monsters.Count(m => told.Contains(m.ToLower())));
+        Assert.Equal(1, master.Characters.Count(c => told.Contains(c.ToLower())));
     }
 
     [Fact]

@@ -65,7 +65,7 @@ public class StoryMaster : MonoBehaviour
             "Se limpió con un pañuelo y lo tiró en la cara de La Serpiente Gigante.#" +
             "Pensó para sus adentros: Tengo hambre.#" +
             "Con un rápido movimiento agarró la cabeza de La Serpiente Gigante incrustando sus pulgares en sus ojos.#" +
-            "La Serpiente gigante explotó en miles de gomitas, para lentamente regenerarse rodéandolo.#" +
+            "La Serpiente Gigante explotó en miles de gomitas, para lentamente regenerarse rodéandolo.#" +
             "Cuándo las alucinaciones se terminaron, se descubrió, horrorizado, comiendo el relleno de los almohadones.#" +
             "El sabor era mejor de lo que esperaba.#" +
             "Ayer tenía gusto a quemado, hoy vainilla, quejar, no se podía quejar.#" +
@@ -83,7 +83,7 @@ public class StoryMaster : MonoBehaviour
             "Pero lo que verdaderamente lo sorprendió fue cuando La Cabeza del Mono rugió con furia.#" +
             "Comprendió entonces que ese era definitivamente la isla equivocada, sin dudarlo se dirigió a su nave.#" +
             "Se movió lentamente, pensando en la gran distancia que lo separaba de su objetivo.#" +
-            "Apurado por llegar el Capitán resbaló golpeando con los controles.#" +
+            "Apurado por llegar El Capitán resbaló golpeando con los controles.#" +
             "Había llegado a Space Jam, Jordan parecía esperarlo para jugar." 
             ).Split('#')
         );
