@@ -41,9 +41,9 @@ public class ShuffleBag<T>
             return _currentItem;
         }
 
-        int  neXT        = Random.Range(0, _currentPosition);
-        _currentItem     = _data[neXT];
-        _data[neXT]      = _data[_currentPosition];
+        int  next        = Random.Range(0, _currentPosition);
+        _currentItem     = _data[next];
+        _data[next]      = _data[_currentPosition];
         _data[_currentPosition] = _currentItem;
         _currentPosition--;
         return _currentItem;
