@@ -1,4 +1,4 @@
-// Tests: one a job, through the example's scenes and the host's frame loop; the ShuffleBag's rounds.
+// Tests: the game played through the example's scenes and the host's frame loop; the ShuffleBag's rounds.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
