@@ -26,7 +26,7 @@ public static class Scenes
         master.DurationRandom = 1;
         master.Monsters = new string[] { "El Titán de Tortafritas", "La Serpiente Gigante", "La Cabeza del Mono" };
         master.Characters = new string[] { "El Guerrero", "El Capitán" };
-        master.Labels = new Text[10];
+        master.Labels = new Text[master.StoryLength];
         for (int i = 0; i < master.Labels.Length; i++)
             master.Labels[i] = new GameObject("Label " + (i + 1)).AddComponent<Text>();
         master.Scrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();

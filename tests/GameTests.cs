@@ -66,15 +66,15 @@ public class GameTests
         Load(1);
         StoryMaster master = StoryMaster.Instance;
         master.StoryLength = 32;
-        master.Labels = Enumerable.Range(0, 32).Select(i => new GameObject("Label").AddComponent<Text>()).ToArray();
-        for (int turn = 1; turn <= 32; turn++)
+        master.Labels = Enumerable.Range(0, master.StoryLength).Select(i => new GameObject("Label").AddComponent<Text>()).ToArray();
+        for (int turn = 1; turn <= master.StoryLength; turn++)
             Turn(turn % 4 + 1, 8.5f);
         string[] story = master.Labels.Select(label => label.text).ToArray();
         string told = string.Join(" ", story).ToLower();
         Assert.Contains(Openings, opening => story[0].StartsWith(opening));
-        Assert.Contains(Endings, ending => story[31].StartsWith(ending));
-        Assert.DoesNotContain(story[1..31], s => s == "" || Openings.Concat(Endings).Any(o => s.StartsWith(o)));
-        Assert.Equal(32, story.Distinct().Count());
+        Assert.Contains(Endings, ending => story[^1].StartsWith(ending));
+        Assert.DoesNotContain(story[1..^1], s => s == "" || Openings.Concat(Endings).Any(o => s.StartsWith(o)));
+        Assert.Equal(master.StoryLength, story.Distinct().Count());
         Assert.Equal(1, master.Monsters.Count(m => told.Contains(m.ToLower())));
         Assert.Equal(1, master.Characters.Count(c => told.Contains(c.ToLower())));
     }
